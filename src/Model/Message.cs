@@ -1,7 +1,7 @@
 #region
 
 using System;
-using SQLite.Net.Attributes;
+using SQLite;
 
 #endregion
 

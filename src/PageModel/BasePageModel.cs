@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.ComponentModel;
 using System.Windows.Input;
 using Mobile.Component;
-using Mobile.Extensions;
 using Mobile.Services;
 using Acr.UserDialogs;
 using Xamarin;

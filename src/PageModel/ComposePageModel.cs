@@ -214,7 +214,7 @@ namespace Mobile.PageModel
                 PushAsync(new SettingPage());
                 return;
             }
-            ShowProgressIndicator(null);
+            ShowProgressIndicator((ProgressDialogOptions)null);
             await WorkerService.BeginNewTask(async () =>
             {
                 string resp = string.Empty;

@@ -9,6 +9,7 @@ using Mobile.Model;
 using Mobile.Model.Account;
 using Xamarin.Forms;
 using Mobile.Page;
+using Menu = Mobile.Model.Menu;
 
 namespace Mobile.PageModel
 {

@@ -44,6 +44,7 @@ namespace Mobile.Services
 
         public static void WriteToDebugConsole(string outputString)
         {
+            System.Diagnostics.Debug.WriteLine(outputString);
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using Xamarin.Forms;
 using Mobile.Contracts;
 using Mobile.Model;
-using SQLite.Net;
+using SQLite;
 using Mobile.Model.DB;
 
 namespace Mobile.Services

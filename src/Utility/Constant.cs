@@ -1,6 +1,5 @@
 using System.Net.NetworkInformation;
 using Mobile.Services;
-using Mobile.ViewModel;
 using Xamarin.Forms;
 
 namespace Mobile.Utility

@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using Xamarin.Forms;
 
 namespace Mobile.Views
@@ -10,6 +11,13 @@ namespace Mobile.Views
     {
         public CustomListView() : base(ListViewCachingStrategy.RecycleElement)
         {
+            ItemTapped += (sender, e) => SelectionChanged?.Invoke(this,
+                new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.Item, 0));
         }
+
+        /// <summary>
+        /// Raised on each tap of a row, with the row's item as the one new item, at index 0.
+        /// </summary>
+        public event NotifyCollectionChangedEventHandler SelectionChanged;
     }
 }

@@ -1,6 +1,6 @@
 namespace Mobile.Model.DB
 {
-    using SQLite.Net.Attributes;
+    using SQLite;
 
     /// <summary>
     /// One keyed row of stored data; key is the primary key, so saving the same key twice refers to
