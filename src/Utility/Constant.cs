@@ -6,7 +6,7 @@ namespace Mobile.Utility
 {
     public class Constant
     {
-        public const string APIBaseAddress = "http://sms-gateway.example";
+        public static string APIBaseAddress => System.Environment.GetEnvironmentVariable("SMS_GATEWAY_URL") ?? "http://sms-gateway.example";
         public const string SendEndpoint = @"SmartSMS.asmx/SendXsms";
         public const string BalanceEndpoint = @"SmartSMS.asmx/BalanceX";
         public const string Domain = "xmx";

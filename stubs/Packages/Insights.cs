@@ -8,7 +8,7 @@ namespace Xamarin
     {
         public static void Report(Exception exception)
         {
-            Console.Error.WriteLine("{0}: {1}", exception.GetType().FullName, exception.Message);
+            Console.Error.WriteLine("{0}: {1}", exception.GetType().FullName, exception.Message.Replace(Environment.NewLine, " "));
         }
     }
 }
