@@ -186,6 +186,8 @@ namespace Mobile.PageModel
             var previous = PreviousPageModel as ComposePageModel;
             if (previous != null)
                 previous.Contacts = _Contacts;
+            // The same list comes back after a second visit, so Numbers is raised here too.
+            previous?.OnPropertyChanged("Numbers");
             // Counted over the full list. For 3 selected contacts the toast reads "3 contact(s)
             // selected".
             var numbers = _Contacts.Count(s => s.Selected);
