@@ -24,6 +24,8 @@ namespace Mobile.Services
                     {
                         param = new Dictionary<string, string>();
                     }
+                    // A copy, so that top and skip don't stay in the caller's dictionary for its next call.
+                    param = new Dictionary<string, string>(param);
                     if (top > 0)
                     {
                         param.Add("top", top+"");
