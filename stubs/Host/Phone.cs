@@ -88,10 +88,11 @@ namespace Host
         /// <summary>
         /// Taps the first element whose line on the screen holds the label.
         /// </summary>
-        public void Tap(string label) => Act(targets => targets.FindIndex(t => t.Line.Contains(label)), null);
+        public void Tap(string label) => Type(label, null);
 
         /// <summary>
-        /// Types the text into the first element whose line on the screen holds the label.
+        /// Types the text into the first element whose line on the screen holds the label; no text
+        /// taps it.
         /// </summary>
         public void Type(string label, string text) => Act(targets => targets.FindIndex(t => t.Line.Contains(label)), text);
 
