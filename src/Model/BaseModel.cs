@@ -125,7 +125,7 @@ namespace Mobile.Model
             {
                 ValidateProperty("", property);
                 // Under the Single scheme, checking stops at the first property that has an error.
-                if (HasErrors && ValidationSheme == ModelValidationScheme.Single)
+                if (_errors.ContainsKey(property.Name) && ValidationSheme == ModelValidationScheme.Single)
                     break;
             }
         }

@@ -51,6 +51,11 @@ namespace Mobile.Tests
             Assert.False(profile.IsValid);
             Assert.Equal(new[] { "Please enter a value" }, Errors(profile));
             Assert.NotNull(profile.GetErrors("FirstName"));
+            var login = new UserLogin { UserName = "kemi" };
+            Assert.False(login.IsValid);
+            login.Password = "pw1";
+            Assert.True(login.IsValid);
+            Assert.Empty(Errors(login));
             profile.ValidationSheme = ModelValidationScheme.All;
             Assert.False(profile.IsValid);
             Assert.Equal(4, Errors(profile).Count);
