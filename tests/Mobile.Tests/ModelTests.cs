@@ -41,6 +41,8 @@ namespace Mobile.Tests
             Assert.False(subscriber.IsValid);
             Assert.Equal(new[] { "Please enter a valid Email" }, subscriber.GetErrors("Email").Cast<string>());
             Assert.Null(subscriber.GetErrors("Name"));
+            subscriber.Email = "ann@example.info";
+            Assert.True(subscriber.IsValid);
         }
 
         [Fact]

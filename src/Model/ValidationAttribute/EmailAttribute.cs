@@ -7,7 +7,7 @@ namespace Mobile.Model.ValidationAttribute
     {
         public EmailAttribute()
         {
-            RegEx = string.IsNullOrWhiteSpace(RegEx) ? @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$" : RegEx;
+            RegEx = string.IsNullOrWhiteSpace(RegEx) ? @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$" : RegEx;
             Order = 3;
         }
     }
