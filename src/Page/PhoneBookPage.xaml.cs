@@ -24,7 +24,7 @@ namespace Mobile.Page
         {
             try
             {
-                var contact = e.NewItems[e.NewStartingIndex] as Contact;
+                var contact = e.NewItems[0] as Contact;
                 if (contact != null)
                 {
                     contact.Selected = !contact.Selected;

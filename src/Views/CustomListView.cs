@@ -12,11 +12,11 @@ namespace Mobile.Views
         public CustomListView() : base(ListViewCachingStrategy.RecycleElement)
         {
             ItemTapped += (sender, e) => SelectionChanged?.Invoke(this,
-                new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.Item, 0));
+                new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.Item, e.ItemIndex));
         }
 
         /// <summary>
-        /// Raised on each tap of a row, with the row's item as the one new item, at index 0.
+        /// Raised on each tap of a row, with the row's item as the one new item, at the row's index.
         /// </summary>
         public event NotifyCollectionChangedEventHandler SelectionChanged;
     }
