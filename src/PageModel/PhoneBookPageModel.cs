@@ -201,8 +201,18 @@ namespace Mobile.PageModel
             ShowProgressIndicator();
             WorkerService.BeginNewTask(async () =>
             {
-                // Nothing is read unless the user grants contacts permission.
-                if (await CrossContacts.Current.RequestPermission())
+                // Nothing is read unless the user grants contacts permission. A request that fails
+                // counts as a denial.
+                var granted = false;
+                try
+                {
+                    granted = await CrossContacts.Current.RequestPermission();
+                }
+                catch (Exception ex)
+                {
+                    LogService.Log(ex);
+                }
+                if (granted)
                 {
                     CrossContacts.Current.PreferContactAggregation = false;
                     try
@@ -257,6 +267,10 @@ namespace Mobile.PageModel
                         Search();
                         HideProgressIndicator();
                     }
+                }
+                else
+                {
+                    HideProgressIndicator();
                 }
             });
         }

@@ -7,17 +7,27 @@ namespace Mobile.Tests
 {
     public class PhoneBookTests
     {
-        static Phone OpenPhoneBook(string recipients)
+        static Phone OpenPhoneBook(string recipients, string permission = null, string shown = "Musa Bello")
         {
             Environment.SetEnvironmentVariable("DEVICE_CONTACTS", Path.Combine(AppContext.BaseDirectory, "contacts.vcf"));
+            Environment.SetEnvironmentVariable("DEVICE_CONTACTS_PERMISSION", permission);
             var phone = TestPhone.Start();
             phone.Tap("menu.png");
             phone.Tap("Compose");
             Assert.True(phone.WaitFor("=== Compose ==="));
             phone.Type("Recipients:", recipients);
             phone.Tap("Phone book");
-            Assert.True(phone.WaitFor("Musa Bello"));
+            Assert.True(phone.WaitFor(shown));
             return phone;
+        }
+
+        [Fact]
+        public void DeniedPermissionShowsNoContactsAndHidesTheIndicator()
+        {
+            var phone = OpenPhoneBook("", "denied", "(loading hidden)");
+
+            Assert.Contains("=== Phone Book ===", phone.Screen());
+            Assert.DoesNotContain("Ada Obi", phone.Screen());
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 // Stand-in for the Xam.Plugin.Contacts package, which NuGet does not serve here. The phone's address
 // book is the vCard file named by the environment variable DEVICE_CONTACTS (FN gives DisplayName,
 // each TEL a phone number); with no such file the address book is empty. The phone's owner grants
-// the permission.
+// the permission, unless DEVICE_CONTACTS_PERMISSION is "denied".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,7 +30,7 @@ namespace Plugin.Contacts
 
         public Task<bool> RequestPermission()
         {
-            return Task.FromResult(true);
+            return Task.FromResult(Environment.GetEnvironmentVariable("DEVICE_CONTACTS_PERMISSION") != "denied");
         }
 
         static List<Contact> Read(string[] lines)
