@@ -301,8 +301,8 @@ namespace Mobile.PageModel
                             { Body = resp, IsIncoming = true };
                             clients.Connection.Insert(msg);
                         }
-                        HideProgressIndicator();
                     }
+                    HideProgressIndicator();
                 }
             });
         }

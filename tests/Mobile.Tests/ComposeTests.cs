@@ -43,6 +43,20 @@ namespace Mobile.Tests
         }
 
         [Fact]
+        public void AnEmptyAnswerStillHidesTheIndicator()
+        {
+            using var server = new TestServer(request => (200, "<string xmlns=\"http://tempuri.org/\" />"));
+            var phone = OpenCompose(true);
+
+            phone.Type("Recipients:", "08031234567");
+            phone.Type("Message:", "Hello");
+            phone.Tap("Send");
+
+            Assert.True(phone.WaitFor("(alert) Message: "));
+            Assert.True(phone.WaitFor("(loading hidden)"));
+        }
+
+        [Fact]
         public void SendWithoutCredentialsOpensTheAccountPage()
         {
             var phone = OpenCompose(false);
