@@ -34,24 +34,31 @@ namespace Mobile.Services
         public bool ErrorOccured { get; set; }
         public Exception ErrorException { get; set; }
         public string ErrorMessage { get; set; }
+
+        // Loads run one at a time, each to its end, so pages are neither skipped nor added twice.
+        private readonly object loadLock = new object();
+
         public void RefreshData()
         {
             WorkerService.RunNewTask(() =>
             {
-                try
+                lock (this.loadLock)
                 {
-                    DataBucket.Clear();
-                    CachedData.Clear();
-                    this.Page = 0;
-                    GetData();
-                }
-                catch (Exception e)
-                {
-                    LogService.Log(e);
-                    LogService.Log(e.ToString());
-                    ErrorOccured = true;
-                    ErrorException = e;
-                    ErrorMessage = e.Message;
+                    try
+                    {
+                        DataBucket.Clear();
+                        CachedData.Clear();
+                        this.Page = 0;
+                        GetData();
+                    }
+                    catch (Exception e)
+                    {
+                        LogService.Log(e);
+                        LogService.Log(e.ToString());
+                        ErrorOccured = true;
+                        ErrorException = e;
+                        ErrorMessage = e.Message;
+                    }
                 }
             });
 
@@ -61,8 +68,11 @@ namespace Mobile.Services
         {
             WorkerService.RunNewTask(() =>
             {
-                this.Page += 1;
-                GetData();
+                lock (this.loadLock)
+                {
+                    this.Page += 1;
+                    GetData();
+                }
             });
         }
 
@@ -72,14 +82,17 @@ namespace Mobile.Services
             {
                 WorkerService.RunNewTask(() =>
                 {
-                    AddPreviousToBucket();
+                    lock (this.loadLock)
+                    {
+                        AddPreviousToBucket();
+                    }
                 });
             }
         }
 
         private void GetData()
         {
-            var task = new Task(async () => 
+            var task = Task.Run(async () => 
             {
                 try
                 {
@@ -108,7 +121,7 @@ namespace Mobile.Services
                     ErrorMessage = e.Message;
                 }
             });
-            task.Start();
+            task.Wait();
         }
 
         private void AddToBucket(List<T> data)
@@ -116,13 +129,6 @@ namespace Mobile.Services
             foreach (var i in data)
             {
                 var exists = false;
-
-                if (DataBucket.Count == BucketSizeLimit)
-                {
-                    var t = DataBucket.ElementAt(0);
-                    CachedData.Add(t);
-                    DataBucket.RemoveItemNoNotify(t);
-                }
 
                 var info = i.GetType().GetRuntimeProperty(ItemId);
                 if (info != null)
@@ -137,6 +143,12 @@ namespace Mobile.Services
                     }
                     if (!exists)
                     {
+                        if (DataBucket.Count == BucketSizeLimit)
+                        {
+                            var t = DataBucket.ElementAt(0);
+                            CachedData.Add(t);
+                            DataBucket.RemoveItemNoNotify(t);
+                        }
                         DataBucket.AddItemNoNotify(i);
                     }
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Mobile.Services;
@@ -35,7 +36,7 @@ namespace Mobile.Services
                         param.Add("skip",skip+"");
                     }
 
-                    var paramString = param.Aggregate(string.Empty, (current, item) => string.Format("{0}{1}={2}&", current, item.Key, item.Value));
+                    var paramString = param.Aggregate(string.Empty, (current, item) => string.Format("{0}{1}={2}&", current, WebUtility.UrlEncode(item.Key), WebUtility.UrlEncode(item.Value)));
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         paramString = (endPoint.Contains("?") ? "&" : "?") + paramString;
@@ -47,7 +48,7 @@ namespace Mobile.Services
                     var url = string.Format("{0}{1}", endPoint.TrimEnd("/ ".ToCharArray()), paramString);
                     var response = await client.GetAsync(url)
                                                .ContinueWith(async r => { return await ProcessResult(r); })
-                                               .Result;
+                                               .Unwrap();
                     return response;
                 }
                 catch (Exception e)
@@ -72,7 +73,7 @@ namespace Mobile.Services
                     var request = new HttpRequestMessage(HttpMethod.Post, endPoint) {Content = content};
                     var response = await client.SendAsync(request)
                                                .ContinueWith(async r => { return await ProcessResult(r); })
-                                               .Result;
+                                               .Unwrap();
                     return response;
                 }
                 catch (Exception ex)
@@ -102,9 +103,9 @@ namespace Mobile.Services
                 }
                 var request = new HttpRequestMessage(HttpMethod.Delete, endPoint);
                 request.Content = content;
-                var response = await client.DeleteAsync(request.RequestUri)
+                var response = await client.SendAsync(request)
                                            .ContinueWith(async r => { return await ProcessResult(r); })
-                                           .Result;
+                                           .Unwrap();
                 return response;
             }
         }
@@ -129,7 +130,7 @@ namespace Mobile.Services
                 var request = new HttpRequestMessage(HttpMethod.Put, endPoint) { Content = content };
                 var response = await client.PutAsync(request.RequestUri, content)
                                            .ContinueWith(async r => { return await ProcessResult(r); })
-                                           .Result;
+                                           .Unwrap();
                 return response;
             }
         }
@@ -154,7 +155,7 @@ namespace Mobile.Services
                 var request = new HttpRequestMessage(HttpMethod.Post, endPoint) { Content = content };
                 var response = await client.SendAsync(request)
                                            .ContinueWith(async r => { return await ProcessResult(r); })
-                                           .Result;
+                                           .Unwrap();
                 return response;
             }
         }
@@ -192,7 +193,14 @@ namespace Mobile.Services
                         }
                         else
                         {
-                            response = JsonConvert.DeserializeObject<HttpServiceResponse<T>>(stringResponse);
+                            // An empty or non-JSON body still gives an unsuccessful response.
+                            try
+                            {
+                                response = JsonConvert.DeserializeObject<HttpServiceResponse<T>>(stringResponse) ?? response;
+                            }
+                            catch (JsonException)
+                            {
+                            }
                             response.IsSuccessful = false;
                         }
 

@@ -95,7 +95,7 @@ namespace Mobile.Services
         {
             get
             {
-                return Errors.Count() > 0;
+                return Errors != null && Errors.Count > 0;
             }
         }
 
