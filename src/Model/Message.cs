@@ -42,9 +42,7 @@ namespace Mobile.Model
             get { return _body; }
             set
             {
-                // Text setters compare without case, so an edit that changes letter case only is
-                // not stored.
-                if (string.Equals(_body, value, StringComparison.InvariantCultureIgnoreCase)) return;
+                if (string.Equals(_body, value, StringComparison.Ordinal)) return;
                 _body = value;
                 RaisePropertyChanged();
             }
@@ -55,7 +53,7 @@ namespace Mobile.Model
             get { return _numbers; }
             set
             {
-                if (string.Equals(_numbers, value, StringComparison.InvariantCultureIgnoreCase)) return;
+                if (string.Equals(_numbers, value, StringComparison.Ordinal)) return;
                 _numbers = value;
                 RaisePropertyChanged();
             }
@@ -88,7 +86,7 @@ namespace Mobile.Model
             get { return _contacts; }
             set
             {
-                if (string.Equals(_contacts, value, StringComparison.InvariantCultureIgnoreCase)) return;
+                if (string.Equals(_contacts, value, StringComparison.Ordinal)) return;
                 _contacts = value;
                 RaisePropertyChanged();
             }

@@ -89,14 +89,16 @@ namespace Mobile.Model
             if (collection == null)
                 return;
             var items = collection as T[] ?? collection.ToArray();
+            var removed = new List<T>();
             foreach (var item in items)
             {
-                // Removes the first equal occurrence only. Items not present are skipped but still
+                // Removes the first equal occurrence only. Items not present are skipped and not
                 // reported in the event.
-                Items.Remove(item);
+                if (Items.Remove(item))
+                    removed.Add(item);
             }
 
-            NotifyAllChanges(NotifyCollectionChangedAction.Remove, items);
+            NotifyAllChanges(NotifyCollectionChangedAction.Remove, removed);
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace Mobile.PageModel
         public async Task<IProgressDialog> Loading(string title, Action onCancel = null, string cancelText = null,
                                                    bool show = true, MaskType? maskType = null)
         {
-            var loader = UserDialogs.Instance.Loading(title, onCancel, cancelText, true, maskType);
+            var loader = UserDialogs.Instance.Loading(title, onCancel, cancelText, show, maskType);
 
             await Task.Delay(100);
 
