@@ -13,6 +13,7 @@ using System.Windows.Input;
 using Mobile.Model.DB;
 using static Xamarin.Forms.DataTemplateSelector;
 using Mobile.Page;
+using Mobile.Utility;
 
 namespace Mobile.PageModel
 {
@@ -246,9 +247,9 @@ namespace Mobile.PageModel
                             {"Message", body},
                             {"Numbers", Numbers},
                             {"Signature", Signature},
-                            {"Domain", "xmx"}
+                            {"Domain", Constant.Domain}
                         };
-                    var respContent = await HttpService<string>.PostAsync("SmartSMS.asmx/SendXsms", data);
+                    var respContent = await HttpService<string>.PostAsync(Constant.SendEndpoint, data);
                     // The reply is parsed as XML before IsSuccessful is checked. A reply that
                     // fails to parse lands in the catch.
                     var xml = XDocument.Parse(respContent.PayLoad);

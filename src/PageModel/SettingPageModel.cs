@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Mobile.Component;
 using Mobile.Services;
+using Mobile.Utility;
 using Xamarin.Forms;
 using System.Xml.Linq;
 
@@ -191,10 +192,10 @@ namespace Mobile.PageModel
                         // Signature comes from the base class, e.g. "OS(Android), IDIOM(Phone)".
                         parameters.Add("Signature", this.Signature);
 
-                        parameters.Add("Domain", "xmx");
+                        parameters.Add("Domain", Constant.Domain);
 
                         var response = await HttpService<string>.PostAsync(
-                        "SmartSMS.asmx/BalanceX",
+                        Constant.BalanceEndpoint,
                         parameters, null);
 
                         if (response.IsSuccessful)
