@@ -154,7 +154,7 @@ namespace Mobile.Model
                     if (property.PropertyType == typeof(string)
                         && string.IsNullOrWhiteSpace((string) value))
                     {
-                        GenerateRequiredErrorMessage(validator as RequiredAttribute, out errorValue);
+                        GenerateRequiredErrorMessage(validator, out errorValue);
                     }
                 }
                 else if (validator is EmailAttribute)

@@ -215,7 +215,7 @@ namespace Mobile.PageModel
                 PushAsync(new SettingPage());
                 return;
             }
-            ShowProgressIndicator((ProgressDialogOptions)null);
+            ShowProgressIndicator();
             await WorkerService.BeginNewTask(async () =>
             {
                 string resp = string.Empty;

@@ -156,7 +156,7 @@ namespace Mobile.PageModel
 
         public async Task Send()
         {
-            this.ShowProgressIndicator((ProgressDialogOptions)null);
+            this.ShowProgressIndicator();
 
             await WorkerService.BeginNewTask(async () =>
                 {
