@@ -40,7 +40,7 @@ namespace Mobile.Page
         public List<Contact> Contacts
         {
             // A null value becomes an empty list, so the page model gets a list.
-            set { CurrentPageModel._Contacts = value ?? new List<Contact>(); }
+            set { CurrentPageModel.AllContacts = value ?? new List<Contact>(); }
         }
     }
 }

@@ -506,14 +506,14 @@ namespace Mobile.PageModel
 					{
 						case MessageDialogType.SingleButton:
 						{
-                                var firstopt = new AlertConfig()
+                                var alertConfig = new AlertConfig()
 								{
 									Title = options.DialogTitle,
 									Message = options.Message,
 									OkText = options.FirstButtonTitle
 								};
 
-                                await UserDialogs.Instance.AlertAsync(firstopt)
+                                await UserDialogs.Instance.AlertAsync(alertConfig)
 									.ContinueWith(task =>
 									{
 										// Runs as a continuation of the alert task rather than
@@ -529,7 +529,7 @@ namespace Mobile.PageModel
 
                         case MessageDialogType.DualButtons:
 						{
-								var secondopt = new ConfirmConfig()
+								var confirmConfig = new ConfirmConfig()
 								{
 									Title = options.DialogTitle,
 									Message = options.Message,
@@ -537,7 +537,7 @@ namespace Mobile.PageModel
 									CancelText = options.SecondButtonTitle
 								};
 
-								var result = await UserDialogs.Instance.ConfirmAsync(secondopt);
+								var result = await UserDialogs.Instance.ConfirmAsync(confirmConfig);
 
 								// ConfirmAsync yields true only for the OK button. Every other
 								// outcome runs the second delegate.

@@ -91,9 +91,9 @@ namespace Mobile.PageModel
             // Get throws if the row no longer exists.
             if (MsgID.HasValue)
             {
-                using (var clients = new SqLiteService())
+                using (var dbManager = new SqLiteService())
                 {
-                    var msg = clients.Connection.Get<Model.Message>(MsgID.Value);
+                    var msg = dbManager.Connection.Get<Model.Message>(MsgID.Value);
                     Recipients = msg.Numbers;
                     Body = msg.Body;
                 }
@@ -296,11 +296,11 @@ namespace Mobile.PageModel
                     // send result into the chat list.
                     if (!string.IsNullOrEmpty(resp))
                     {
-                        using (var clients = new SqLiteService())
+                        using (var dbManager = new SqLiteService())
                         {
                             var msg = new Message()
                             { Body = resp, IsIncoming = true };
-                            clients.Connection.Insert(msg);
+                            dbManager.Connection.Insert(msg);
                         }
                     }
                     HideProgressIndicator();
@@ -333,11 +333,11 @@ namespace Mobile.PageModel
                     }
                     else
                     {
-                        using (var clients = new SqLiteService())
+                        using (var dbManager = new SqLiteService())
                         {
                             // When editing, the existing row is loaded, so fields not set here
                             // keep their values.
-                            var msg = MsgID.HasValue ? clients.Connection.Get<Model.Message>(MsgID.Value)
+                            var msg = MsgID.HasValue ? dbManager.Connection.Get<Model.Message>(MsgID.Value)
                                 : new Model.Message();
                             msg.Body = body;
                             msg.Numbers = Recipients;
@@ -347,11 +347,11 @@ namespace Mobile.PageModel
                             {
                                 // InsertOrReplace keeps the same ID, so the draft is updated in
                                 // place.
-                                clients.Connection.InsertOrReplace(msg);
+                                dbManager.Connection.InsertOrReplace(msg);
                             }
                             else
                             {
-                                clients.Connection.Insert(msg);
+                                dbManager.Connection.Insert(msg);
                             }
                             // Later saves from this page then update the same row instead of
                             // adding a new one.

@@ -105,22 +105,22 @@ namespace Mobile.PageModel
             }
         }
 
-        private bool ispopen;
+        private bool isOpen;
 
         public bool IsOpen
         {
             get
             {
-                return this.ispopen;
+                return this.isOpen;
             }
             set
             {
-                if (Equals(this.ispopen, value))
+                if (Equals(this.isOpen, value))
                 {
                     return;
                 }
 
-                this.ispopen = value;
+                this.isOpen = value;
 
                 this.OnPropertyChanged("IsOpen");
             }

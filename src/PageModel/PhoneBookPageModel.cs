@@ -18,7 +18,7 @@ using Contact = Mobile.Model.Contact;
 namespace Mobile.PageModel
 {
     /// <summary>
-    /// Page model for the phone book screen. It keeps the full address-book list in _Contacts and
+    /// Page model for the phone book screen. It keeps the full address-book list in AllContacts and
     /// the search-filtered view in Contacts.
     /// </summary>
     public class PhoneBookPageModel : BasePageModel
@@ -52,14 +52,14 @@ namespace Mobile.PageModel
         /// Full, unfiltered list. ClosePage hands this list back, so selections hidden by the
         /// current search are kept.
         /// </summary>
-        internal List<Contact> _Contacts
+        internal List<Contact> AllContacts
         {
             get { return _allContacts; }
             set
             {
                 if (_allContacts == value) return;
                 _allContacts = value;
-                OnPropertyChanged(nameof(_Contacts));
+                OnPropertyChanged(nameof(AllContacts));
             }
         }
 
@@ -170,7 +170,7 @@ namespace Mobile.PageModel
                 {
                     // Both sides are upper-cased, so matching ignores case. An empty search keeps
                     // every contact.
-                    Contacts = _Contacts.Where(c => string.IsNullOrEmpty(searchText) ||
+                    Contacts = AllContacts.Where(c => string.IsNullOrEmpty(searchText) ||
                                                     c.Number.ToUpper().Contains(searchText.Trim()) ||
                                                     c.Name.ToUpper().Contains(searchText.Trim())).ToList();
                 }
@@ -185,12 +185,12 @@ namespace Mobile.PageModel
         {
             var previous = PreviousPageModel as ComposePageModel;
             if (previous != null)
-                previous.Contacts = _Contacts;
+                previous.Contacts = AllContacts;
             // The same list comes back after a second visit, so Numbers is raised here too.
             previous?.OnPropertyChanged("Numbers");
             // Counted over the full list. For 3 selected contacts the toast reads "3 contact(s)
             // selected".
-            var numbers = _Contacts.Count(s => s.Selected);
+            var numbers = AllContacts.Count(s => s.Selected);
             UserDialogs.Instance.Toast(new ToastConfig($"{numbers} contact(s) selected"));
             base.ClosePage();
         }
@@ -219,7 +219,7 @@ namespace Mobile.PageModel
                     {
                         // The list is read only while it is empty, so coming back to the page
                         // keeps earlier selections.
-                        if (_Contacts.Count <= 0)
+                        if (AllContacts.Count <= 0)
                         {
                             var contacts = CrossContacts.Current.Contacts.ToArray();
                             // Only contacts with a display name and at least one phone are kept.
@@ -231,9 +231,9 @@ namespace Mobile.PageModel
                             foreach (var contact in allContacts)
                             {
                                 if (contact == null) continue;
-                                foreach (var sNumber in contact.Phones)
+                                foreach (var phone in contact.Phones)
                                 {
-                                    var number = sNumber?.Number?.Trim();
+                                    var number = phone?.Number?.Trim();
                                     // The length is checked before separators are removed. For
                                     // example, "555-1234" has 8 characters and is skipped.
                                     if (string.IsNullOrEmpty(number) || number.Length <= 8) continue;
@@ -245,7 +245,7 @@ namespace Mobile.PageModel
                                     }
                                     // Each number becomes its own entry. A contact with two
                                     // numbers gets two rows with consecutive Index values.
-                                    _Contacts.Add(new Contact
+                                    AllContacts.Add(new Contact
                                     {
                                         Index = counter++,
                                         Name = contact.DisplayName,
