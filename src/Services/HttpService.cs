@@ -46,10 +46,9 @@ namespace Mobile.Services
                         client.DefaultRequestHeaders.Add(h.Key, h.Value);
                     }
                     var url = string.Format("{0}{1}", endPoint.TrimEnd("/ ".ToCharArray()), paramString);
-                    var response = await client.GetAsync(url)
-                                               .ContinueWith(async r => { return await ProcessResult(r); })
-                                               .Unwrap();
-                    return response;
+                    return await client.GetAsync(url)
+                                       .ContinueWith(async r => { return await ProcessResult(r); })
+                                       .Unwrap();
                 }
                 catch (Exception e)
                 {
@@ -71,10 +70,9 @@ namespace Mobile.Services
                         client.DefaultRequestHeaders.Add(h.Key, h.Value);
                     }
                     var request = new HttpRequestMessage(HttpMethod.Post, endPoint) {Content = content};
-                    var response = await client.SendAsync(request)
-                                               .ContinueWith(async r => { return await ProcessResult(r); })
-                                               .Unwrap();
-                    return response;
+                    return await client.SendAsync(request)
+                                       .ContinueWith(async r => { return await ProcessResult(r); })
+                                       .Unwrap();
                 }
                 catch (Exception ex)
                 {
@@ -88,8 +86,7 @@ namespace Mobile.Services
         {
             using (var content = new FormUrlEncodedContent(param))
             {
-                var response = await DeleteAsync(endPoint, content, head);
-                return response;
+                return await DeleteAsync(endPoint, content, head);
             }
         }
 
@@ -103,10 +100,9 @@ namespace Mobile.Services
                 }
                 var request = new HttpRequestMessage(HttpMethod.Delete, endPoint);
                 request.Content = content;
-                var response = await client.SendAsync(request)
-                                           .ContinueWith(async r => { return await ProcessResult(r); })
-                                           .Unwrap();
-                return response;
+                return await client.SendAsync(request)
+                                   .ContinueWith(async r => { return await ProcessResult(r); })
+                                   .Unwrap();
             }
         }
 
@@ -114,8 +110,7 @@ namespace Mobile.Services
         {
             using (var content = new FormUrlEncodedContent(param))
             {
-                var response = await PutAsync(endPoint, content, head);
-                return response;
+                return await PutAsync(endPoint, content, head);
             }
         }
 
@@ -128,10 +123,9 @@ namespace Mobile.Services
                     client.DefaultRequestHeaders.Add(h.Key, h.Value);
                 }
                 var request = new HttpRequestMessage(HttpMethod.Put, endPoint) { Content = content };
-                var response = await client.PutAsync(request.RequestUri, content)
-                                           .ContinueWith(async r => { return await ProcessResult(r); })
-                                           .Unwrap();
-                return response;
+                return await client.PutAsync(request.RequestUri, content)
+                                   .ContinueWith(async r => { return await ProcessResult(r); })
+                                   .Unwrap();
             }
         }
 
@@ -139,8 +133,7 @@ namespace Mobile.Services
         {
             using (var content = new FormUrlEncodedContent(param))
             {
-                var response = await PostAsync(endPoint, content, head);
-                return response;
+                return await PostAsync(endPoint, content, head);
             }
         }
 
@@ -153,10 +146,9 @@ namespace Mobile.Services
                     client.DefaultRequestHeaders.Add(h.Key, h.Value);
                 }
                 var request = new HttpRequestMessage(HttpMethod.Post, endPoint) { Content = content };
-                var response = await client.SendAsync(request)
-                                           .ContinueWith(async r => { return await ProcessResult(r); })
-                                           .Unwrap();
-                return response;
+                return await client.SendAsync(request)
+                                   .ContinueWith(async r => { return await ProcessResult(r); })
+                                   .Unwrap();
             }
         }
 
